@@ -273,8 +273,7 @@ namespace QuadSequencer.Forms
 
         private void bnAnalysis_Click(object sender, EventArgs e) {
             SelectedPort = null;
-            this.DialogResult = DialogResult.Cancel;
-            Done(DialogResult.Cancel);
+            Done(DialogResult.OK);
         }
 
         private void bnOK_Click(object sender, EventArgs e) {

@@ -68,9 +68,9 @@ namespace QuadSequencer.Forms
             this.bnFloatNow = new System.Windows.Forms.Button();
             this.bnRestore = new System.Windows.Forms.Button();
             this.bnApply = new System.Windows.Forms.Button();
-            this.stateEditor1 = new QuadSequencer.StateEditor();
+            this.stateEditor1 = new QuadSequencer.Forms.StateEditor();
             this.tbSequence = new System.Windows.Forms.TabPage();
-            this.programEditor = new QuadSequencer.ProgramEditor();
+            this.programEditor = new QuadSequencer.Forms.ProgramEditor();
             this.cbCompact = new System.Windows.Forms.CheckBox();
             this.bnCheck = new System.Windows.Forms.Button();
             this.bnProgDelete = new System.Windows.Forms.Button();
@@ -80,7 +80,7 @@ namespace QuadSequencer.Forms
             this.tsTotalRunTime = new QuadSequencer.TSProgressText();
             this.tsCurrentStep = new QuadSequencer.TSProgressText();
             this.tsTriggerPause = new System.Windows.Forms.ToolStripStatusLabel();
-            this.crossPlate1 = new QuadSequencer.CrossPlate();
+            this.crossPlate1 = new QuadSequencer.Forms.CrossPlate();
             this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
             this.openDialog = new System.Windows.Forms.OpenFileDialog();
             this.saveFileDialog = new System.Windows.Forms.SaveFileDialog();

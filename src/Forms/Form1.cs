@@ -213,6 +213,7 @@ namespace QuadSequencer.Forms
                 Device.Open();
                 // Sends the stored hardware settings once the connection is open.
                 Device.Apply(Device.HWSettings);
+                SetPlateType();
             }
 
             string[] args = Environment.GetCommandLineArgs();

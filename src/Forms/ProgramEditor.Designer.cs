@@ -30,7 +30,7 @@ namespace QuadSequencer.Forms {
             System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyle1 = new System.Windows.Forms.DataGridViewCellStyle();
             System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyle2 = new System.Windows.Forms.DataGridViewCellStyle();
             this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
-            this.dgvGrid = new QuadSequencer.Forms.DblBuffDataGridView();
+            this.dgvGrid = new QuadSequencer.DblBuffDataGridView();
             this.colName = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.colDuration = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.colWait = new System.Windows.Forms.DataGridViewCheckBoxColumn();
