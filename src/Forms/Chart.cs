@@ -140,7 +140,8 @@ namespace QuadSequencer.Forms
             g.FillRectangle(Brushes.Gray, area);
             g.DrawRectangle(Pens.Black, area);
 
-            // The scale always includes 0 and spans at least 1 unit.
+            // The scale always includes 0, spans at least 1 unit and leaves a tenth of room above
+            // and below, so traces at the extremes stay clear of the frame.
             double max = History.Select(s => values(s).Max()).DefaultIfEmpty(0).Max();
             double min = History.Select(s => values(s).Min()).DefaultIfEmpty(0).Min();
             max = Math.Max(max, 0);
@@ -149,15 +150,15 @@ namespace QuadSequencer.Forms
             {
                 max = min + 1;
             }
+            double room = (max - min) / 10;
+            max += room;
+            min -= room;
 
             g.DrawString(max.ToString("G4") + " " + unit, Font, Brushes.Black, 2, area.Top);
             g.DrawString(min.ToString("G4") + " " + unit, Font, Brushes.Black, 2, area.Bottom - Font.Height);
-            if (min < 0)
-            {
-                float zeroY = (float)(area.Bottom - (0 - min) / (max - min) * area.Height);
-                g.DrawLine(Pens.DarkGray, area.Left, zeroY, area.Right, zeroY);
-                g.DrawString("0 " + unit, Font, Brushes.Black, 2, zeroY - Font.Height / 2);
-            }
+            float zeroY = (float)(area.Bottom - (0 - min) / (max - min) * area.Height);
+            g.DrawLine(Pens.DarkGray, area.Left, zeroY, area.Right, zeroY);
+            g.DrawString("0 " + unit, Font, Brushes.Black, 2, zeroY - Font.Height / 2);
             if (History.Count == 0)
             {
                 return;
