@@ -76,6 +76,7 @@ namespace QuadSequencer.HW
 
     public override void TimerTick()
     {
+      if (!TimerActive) return;
       GetInfo();
     }
 
