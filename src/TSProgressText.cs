@@ -20,7 +20,7 @@ namespace QuadSequencer
       get { return _Value; }
       set
       {
-        _Value = Math.Max(0, Math.Min(100, value));
+        _Value = value;
         Invalidate();
       }
     }

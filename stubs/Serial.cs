@@ -73,7 +73,7 @@ namespace eDAQ.Devices
 
     static string UeventValue(string tty, string key)
     {
-      string uevent = Path.Combine(Path.Combine(Path.Combine(TtyClass, tty), "device"), "uevent");
+      string uevent = Path.Combine(TtyClass, tty, "device", "uevent");
       if (!File.Exists(uevent)) return null;
       return File.ReadAllLines(uevent).Where(l => l.StartsWith(key + "="))
                                       .Select(l => l.Substring(key.Length + 1)).FirstOrDefault();
