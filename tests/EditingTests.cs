@@ -88,6 +88,33 @@ namespace QuadSequencer.Tests
     }
 
     [Test]
+    public void TypedOutputVoltageIsClampedWhetherTheComboOrTheGridHasTheFocus()
+    {
+      Click(form, "bnProgAdd");
+      var grid = Grid(form);
+      int col = Get<DataGridViewColumn>(Editor(form), "colMode1").Index;
+      foreach (var typed in new[] { new { Text = "40", Combo = true, Volts = 100 }, new { Text = "5000", Combo = false, Volts = 3000 } })
+      {
+        grid.CurrentCell = grid[col, 0];
+        grid.BeginEdit(true);
+        var combo = (ComboBox)grid.EditingControl;
+        combo.SelectedIndex = 2;
+        // Typed text is no list item; Mono keeps the old item selected when Text is set in code.
+        combo.SelectedIndex = -1;
+        combo.Text = typed.Text;
+        if (typed.Combo) combo.Focus(); else grid.Focus();
+        Assert.AreEqual(typed.Combo, combo.Focused);
+        grid.EndEdit();
+        Application.DoEvents();
+
+        var state = Editor(form).Data.Program[0].State;
+        Assert.AreEqual(QHVS.Mode.ApplyV, state.Output[0], "typed " + typed.Text);
+        Assert.AreEqual(typed.Volts, state.Voltage[0], "typed " + typed.Text);
+        CollectionAssert.Contains(Get<DataGridViewComboBoxColumn>(Editor(form), "colMode4").Items, typed.Volts.ToString());
+      }
+    }
+
+    [Test]
     public void CompactViewHidesControlAndRepeatColumns()
     {
       Get<CheckBox>(form, "cbCompact").Checked = true;

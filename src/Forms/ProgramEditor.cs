@@ -255,6 +255,8 @@ namespace QuadSequencer.Forms {
                 } else {
                     cell.Value = "";
                 }
+            } else if (IsModeColumn(e.ColumnIndex)) {
+                SetOutputVoltage(cell, cell.Value as string);
             }
 
             EnableDisableRepeatCountColumn(e.RowIndex);
@@ -323,30 +325,36 @@ namespace QuadSequencer.Forms {
             DataGridViewComboBoxEditingControl cc = sender as DataGridViewComboBoxEditingControl;
             if (cc == null) return;
 
-            DataGridView dgv = cc.EditingControlDataGridView;
-            Object o = cc.Text;
-            int v;
             // Text that does not parse as an integer cancels validation, so the editing control
             // keeps focus.
-            if (!(o is String) || !Int32.TryParse(o as String, out v)) {
-                e.Cancel = true;
-                return;
-            }
+            if (!SetOutputVoltage(cc.EditingControlDataGridView.CurrentCell, cc.Text)) e.Cancel = true;
+        }
+
+        /// <summary>
+        /// Applies a typed voltage to an output cell; false when the text is no integer. It runs
+        /// from the editing combo's Validating and again from CellEndEdit, because under Mono the
+        /// combo is validated only when it has the focus, and only after the edit has ended.
+        /// </summary>
+        private bool SetOutputVoltage(DataGridViewCell cell, string text) {
+            int v;
+            if (!Int32.TryParse(text, out v)) return false;
 
             if (v == 0) {
-                dgv.CurrentCell.Value = QHVS.ModeName(QHVS.Mode.Ground);
+                cell.Value = QHVS.ModeName(QHVS.Mode.Ground);
             } else {
                 // Nonzero voltages are clamped to ±3000 with a minimum magnitude of 100. For
                 // example, 4000 becomes 3000, 50 becomes 100, -20 becomes -100, and 0 selects
                 // Ground instead of a voltage.
                 if (v > 3000) v = 3000; else if (v < -3000) v = -3000;
                 if (v >= 0 && v < 100) v = 100; else if (v < 0 && v > -100) v = -100;
-                // The typed voltage is added to every output column's item list before it is
-                // assigned. A combo cell whose value is not in its Items raises DataError, so this
-                // order matters.
-                SetGridComboOptions(v);
-                dgv.CurrentCell.Value = v.ToString();
+                // While the cell is still in edit mode, the typed voltage is added to every output
+                // column's item list before it is assigned. A combo cell whose value is not in its
+                // Items raises DataError, so this order matters. Once the edit has ended,
+                // PostEditActions rebuilds the lists.
+                if (dgvGrid.IsCurrentCellInEditMode) SetGridComboOptions(v);
+                cell.Value = v.ToString();
             }
+            return true;
         }
 
         private void KeypressDoubleOnly(object sender, KeyPressEventArgs e) {
