@@ -153,6 +153,11 @@ namespace QuadSequencer.Tests
       Assert.AreEqual("500/Ground", Describe(Device(form).State));
       Assert.AreEqual(QHVS.IO.LowClosed, Device(form).State.Digital[0]);
       Assert.IsFalse(Get<Button>(form, "bnRestore").Enabled);
+
+      // The next edit keeps the restored voltage.
+      Get<CheckBox>(Get<StateEditor>(form, "stateEditor1"), "cbd2").Checked = true;
+      Click(form, "bnApply");
+      Assert.AreEqual("500/Ground", Describe(Device(form).State));
     }
 
     [Test]

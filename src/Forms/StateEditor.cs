@@ -374,7 +374,12 @@ namespace QuadSequencer.Forms
                 ControlSet[c].Digital.Checked = (from.Digital[c] == QHVS.IO.LowClosed);
 
                 if (from.Output[c] == QHVS.Mode.ApplyV)
+                {
+                    // A voltage is no list item. Under Mono, setting Text keeps the item selected
+                    // before, which UpdateResult would read first, so the selection is cleared.
+                    ControlSet[c].Mode.SelectedIndex = -1;
                     ControlSet[c].Mode.Text = from.Voltage[c].ToString();
+                }
                 else
                     ControlSet[c].Mode.Text = QHVS.ModeName(from.Output[c]);
             }
