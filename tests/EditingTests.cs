@@ -93,7 +93,10 @@ namespace QuadSequencer.Tests
       Click(form, "bnProgAdd");
       var grid = Grid(form);
       int col = Get<DataGridViewColumn>(Editor(form), "colMode1").Index;
-      foreach (var typed in new[] { new { Text = "40", Combo = true, Volts = 100 }, new { Text = "5000", Combo = false, Volts = 3000 } })
+      foreach (var typed in new[] {
+        new { Text = "40", Combo = true, Shows = "100", Mode = QHVS.Mode.ApplyV, Volts = 100 },
+        new { Text = "5000", Combo = false, Shows = "3000", Mode = QHVS.Mode.ApplyV, Volts = 3000 },
+        new { Text = "abc", Combo = false, Shows = "Float", Mode = QHVS.Mode.Float, Volts = 0 } })
       {
         grid.CurrentCell = grid[col, 0];
         grid.BeginEdit(true);
@@ -108,9 +111,10 @@ namespace QuadSequencer.Tests
         Application.DoEvents();
 
         var state = Editor(form).Data.Program[0].State;
-        Assert.AreEqual(QHVS.Mode.ApplyV, state.Output[0], "typed " + typed.Text);
+        Assert.AreEqual(typed.Shows, grid[col, 0].Value, "typed " + typed.Text);
+        Assert.AreEqual(typed.Mode, state.Output[0], "typed " + typed.Text);
         Assert.AreEqual(typed.Volts, state.Voltage[0], "typed " + typed.Text);
-        CollectionAssert.Contains(Get<DataGridViewComboBoxColumn>(Editor(form), "colMode4").Items, typed.Volts.ToString());
+        CollectionAssert.Contains(Get<DataGridViewComboBoxColumn>(Editor(form), "colMode4").Items, typed.Shows);
       }
     }
 

@@ -256,7 +256,10 @@ namespace QuadSequencer.Forms {
                     cell.Value = "";
                 }
             } else if (IsModeColumn(e.ColumnIndex)) {
-                SetOutputVoltage(cell, cell.Value as string);
+                string value = cell.Value as string;
+                int v;
+                // Text that is no voltage shows the mode it is read as: a mode name, else Float.
+                if (!SetOutputVoltage(cell, value)) cell.Value = QHVS.ModeName(QHVS.ModeAndVoltageFor(value, out v));
             }
 
             EnableDisableRepeatCountColumn(e.RowIndex);
