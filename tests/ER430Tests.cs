@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Globalization;
+using System.Threading;
 using NUnit.Framework;
 using QuadSequencer.HW;
 using static QuadSequencer.Tests.Harness;
@@ -32,8 +34,18 @@ namespace QuadSequencer.Tests
     [Test]
     public void RepliesUpdateTheUnitsState()
     {
-      Reply("O1 MODE ApplyV", "O1 VREQ 500", "O1 READV 498", "O1 READI 12.5", "ER430> O3 MODE MeasureV",
-            "D2 Low/Closed", "INTERLOCK Closed", "R3 25", "R4 999", "PULLUP On", "DONE");
+      // The unit writes a decimal point, also where the culture here has a decimal comma.
+      var culture = Thread.CurrentThread.CurrentCulture;
+      Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+      try
+      {
+        Reply("O1 MODE ApplyV", "O1 VREQ 500", "O1 READV 498", "O1 READI 12.5", "ER430> O3 MODE MeasureV",
+              "D2 Low/Closed", "INTERLOCK Closed", "R3 25", "R4 999", "PULLUP On", "DONE");
+      }
+      finally
+      {
+        Thread.CurrentThread.CurrentCulture = culture;
+      }
       Assert.AreEqual(QHVS.Mode.ApplyV, unit.State.Output[0]);
       Assert.AreEqual(500, unit.State.Voltage[0]);
       Assert.AreEqual(498, unit.Readings[0].Voltage);

@@ -68,16 +68,25 @@ namespace QuadSequencer.Tests
     }
 
     [Test]
-    public void NewAfterChangesAsksAndUnreadableFileShowsAnError()
+    public void NewAndCloseAfterChangesAskAndUnreadableFileShowsAnError()
     {
       var form = StartPreparation();
       try
       {
+        var fake = Arm(form);
         Click(form, "bnProgAdd");
         Answer = DialogResult.Cancel;
         Click(form, "newToolStripMenuItem");
         Assert.AreEqual("Do you want to save changes to Untitled?", Messages.Last());
         Assert.AreEqual(1, Grid(form).RowCount);
+
+        // Cancel keeps the window open, and the unit armed and connected.
+        Messages.Clear();
+        form.Close();
+        Assert.AreEqual(1, Messages.Count);
+        Assert.IsTrue(form.Visible);
+        Assert.IsTrue(fake.Armed);
+        Assert.IsTrue(Get<bool>(Device(form), "TimerActive"));
 
         Answer = DialogResult.No;
         form.DirtyCheckThenOpen(File("bad.qseq", "not a sequence"));

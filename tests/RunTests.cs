@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using NUnit.Framework;
 using QuadSequencer.Forms;
@@ -57,11 +58,12 @@ namespace QuadSequencer.Tests
     [Test]
     public void RunAppliesEachStepWithRepeatsThenFloats()
     {
-      Load(Step("One", 0.2, "500"), Step("Two", 0.2, "Ground", "One", 1));
+      // A step shorter than a millisecond, as a file can hold, is applied once and the run goes on.
+      Load(Step("One", 0.2, "500"), Step("Blink", 0.0004, "300"), Step("Two", 0.2, "Ground", "One", 1));
       Click(form, "runToolStripMenuItem");
       Assert.IsTrue(Running);
       Pump(() => !Running);
-      CollectionAssert.AreEqual(new[] { "500/Ground", "Ground/Ground", "500/Ground", "Ground/Ground", "Float/Float" }, applied);
+      CollectionAssert.AreEqual(new[] { "500/Ground", "300/Ground", "Ground/Ground", "500/Ground", "300/Ground", "Ground/Ground", "Float/Float" }, applied);
       Assert.IsTrue(fake.Armed);
       Assert.AreEqual("Not Running", Get<ToolStripStatusLabel>(form, "tsCurrentStep").Text);
       Assert.AreEqual(0, Get<TSProgressText>(form, "tsTotalRunTime").Value);
@@ -106,10 +108,16 @@ namespace QuadSequencer.Tests
     public void StopEndsTheRunAndDisarmAtEndDisarms()
     {
       Device(form).HWSettings.DisarmAtEnd = true;
-      Load(Step("Long", 30, "500"));
+      Load(Step("Short", 0.3, "500"), Step("Long", 30, "200"));
       Click(form, "runToolStripMenuItem");
       Pump(() => applied.Contains("500/Ground"));
-      Click(form, "stopToolStripMenuItem");
+      // Stop while the UI thread is still busy as the run thread hands it the next step. Should
+      // Stop wait on that hand-over, the run thread is aborted after 5 s and the run never ends.
+      Thread.Sleep(800);
+      using (new System.Threading.Timer(_ => Get<Thread>(form, "RunThread").Abort(), null, 5000, Timeout.Infinite))
+      {
+        Click(form, "stopToolStripMenuItem");
+      }
       Pump(() => !Running, 2000);
       Assert.AreEqual("Float/Float", applied.Last());
       Assert.IsFalse(fake.Armed);

@@ -236,8 +236,8 @@ namespace QuadSequencer.Forms
             foundPorts.Sort();
             cbPort.Items.AddRange(foundPorts.ToArray());
 
-            // Keeps the user's choice across a refresh.
-            if (!string.IsNullOrEmpty(selPort))
+            // Keeps the user's choice across a refresh while its unit is still listed.
+            if (!string.IsNullOrEmpty(selPort) && cbPort.Items.Contains(selPort))
                 cbPort.Text = selPort;
             else {
                 if (cbPort.Items.Count > 0) {

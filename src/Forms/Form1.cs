@@ -299,6 +299,8 @@ namespace QuadSequencer.Forms
                     duplicateRowToolStripMenuItem.Enabled = !Running;
                     moveRowDownToolStripMenuItem.Enabled = !Running;
                     moveRowUpToolStripMenuItem.Enabled = !Running;
+                    // When idle, the row commands then follow the current row again.
+                    if (!Running) programEditor.CellChanged(null, null);
 
                     // Empty when armed. Otherwise it reads "Device is not armed" while the
                     // interlock is closed and "Interlock is open" when it is not.
@@ -584,16 +586,16 @@ namespace QuadSequencer.Forms
         private void Form1_FormClosing(object sender, FormClosingEventArgs e)
         {
             programEditor.EndEditing();
+            if (!DirtyCheck())
+            {
+                e.Cancel = true;
+                return;
+            }
             // Device is still null if the form closes from Form1_Shown before a device was chosen.
             if ( Device != null )
             {
                 Disarm();
                 Device.Disconnect();
-            }
-            if (!DirtyCheck())
-            {
-                e.Cancel = true;
-                return;
             }
 
             SaveLocAndSize();
@@ -662,6 +664,7 @@ namespace QuadSequencer.Forms
             catch (Exception x)
             {
                 MessageBox.Show("Error loading file\n" + x.Message, OriginalTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
             }
             // Sample files, loaded with false, stay out of the recent files list.
             if (setCurrentFilename)
@@ -679,7 +682,7 @@ namespace QuadSequencer.Forms
 
         private void SetTitle()
         {
-            string fn = String.IsNullOrEmpty(programEditor.CurrentFilename) ? "Untitled" : new FileInfo(programEditor.CurrentFilename).Name +" - "+ Program.VerString();
+            string fn = String.IsNullOrEmpty(programEditor.CurrentFilename) ? "Untitled" : new FileInfo(programEditor.CurrentFilename).Name;
 
             string star = (programEditor.Dirty) ? "*" : "";
 
@@ -921,6 +924,9 @@ namespace QuadSequencer.Forms
             // Use the step already prepared during the previous step, if any
             while ( (step = nextStep ?? hvs.NextStep(out n)) != null && !AbortRun)
             {
+                // Taken, so a step too short for the wait loop to prepare the next one is not run
+                // again.
+                nextStep = null;
                 string stepName = "#" + (n + 1);
                 if (!string.IsNullOrEmpty(step.Name))
                 {
@@ -962,21 +968,23 @@ namespace QuadSequencer.Forms
                     break;
                 }
 
-                // This is cleared inside the synchronous Invoke below. That stops the wait loop
+                // This is cleared inside the step's apply below. That stops the wait loop
                 // from sending the next step's Prepare before this step's Do has run.
                 bool doingStep = true;  // allow prepare of next step
 
                 state = step.State;
                 // The first step, and any step that was not prepared ahead, gets PrepareAndDo.
                 StateChangeOption how = (prepDone) ? StateChangeOption.Do : StateChangeOption.PrepareAndDo;
-                // Invoke, not BeginInvoke: the run thread blocks until the state has been applied
-                // on the UI thread, so the step's timed wait starts only after that.
-                this.Invoke(new MethodInvoker(() =>
+                // The run thread waits until the state has been applied on the UI thread, so the
+                // step's timed wait starts only after that. It stops waiting on Stop, as StopRun
+                // holds the UI thread in Join until this thread ends.
+                IAsyncResult applied = this.BeginInvoke(new MethodInvoker(() =>
                 {
                     ApplyStateChange(state, how);
                     doingStep = false;
                     prepDone = false;
                 }));
+                while (!applied.AsyncWaitHandle.WaitOne(50) && !AbortRun) { }
 
                 // Show status while waiting for next
                 long stepLenms = (long)(step.Duration * 1000);

@@ -108,7 +108,7 @@ namespace QuadSequencer.Forms {
             }
         }
 
-        private void CellChanged(object sender, EventArgs e) {
+        public void CellChanged(object sender, EventArgs e) {
             // While the grid is being refilled, no row notifications are sent. With no current
             // cell or no rows, -1 is reported as an empty program.
             if (Updating || RowChanged == null) return;
@@ -707,8 +707,7 @@ namespace QuadSequencer.Forms {
             EndEditing();
             // With no rows or no current cell, the step is appended instead.
             if (dgvGrid.Rows.Count == 0 || dgvGrid.CurrentCell == null) {
-                AddBlankRow();
-                return 0;
+                return AddBlankRow();
             }
 
             int n = dgvGrid.CurrentCell.RowIndex;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO.Ports;
 using System.Threading;
 using System.Windows.Forms;
@@ -249,7 +250,8 @@ namespace QuadSequencer.HW
           break;
 
         case "READI":
-          double.TryParse(split[2], out Readings[ch0].Current);
+          // The unit writes a dot as decimal point, whatever the culture of this machine.
+          double.TryParse(split[2], NumberStyles.Float, CultureInfo.InvariantCulture, out Readings[ch0].Current);
           break;
       }
     }
@@ -316,18 +318,25 @@ namespace QuadSequencer.HW
     {
       // The flag makes this one poll ask for "info" instead of "readings"; GetInfo clears it
       // afterwards.
-      NextGetInfoLong = true;
-      GetInfo();
+      lock (SerialPort)
+      {
+        NextGetInfoLong = true;
+        GetInfo();
+      }
     }
 
     void GetInfo()
     {
       // TimerActive is cleared while the command is written so a timer tick does not start a
-      // second poll at the same time.
-      TimerActive = false;
-      Send("get " + (NextGetInfoLong ? "info" : "readings"));
-      TimerActive = true;
-      NextGetInfoLong = false;
+      // second poll at the same time. The lock keeps the timer's poll and the receive thread's
+      // info request apart, so neither clears the other's flag.
+      lock (SerialPort)
+      {
+        TimerActive = false;
+        Send("get " + (NextGetInfoLong ? "info" : "readings"));
+        TimerActive = true;
+        NextGetInfoLong = false;
+      }
     }
 
     public override void TimerTick()
@@ -339,7 +348,8 @@ namespace QuadSequencer.HW
     void Send(string line)
     {
       if (!SerialPort.IsOpen) return;
-      SerialPort.WriteLine(line);
+      // Commands come from the UI, run and receive threads; one is written whole at a time.
+      lock (SerialPort) SerialPort.WriteLine(line);
     }
 
     protected static string DeviceNameFor(QHVS.Mode m)
