@@ -63,7 +63,9 @@ namespace QuadSequencer.Tests
       Click(form, "runToolStripMenuItem");
       Assert.IsTrue(Running);
       Pump(() => !Running);
-      CollectionAssert.AreEqual(new[] { "500/Ground", "300/Ground", "Ground/Ground", "500/Ground", "300/Ground", "Ground/Ground", "Float/Float" }, applied);
+      // A status poll may report the floating outputs before the first step is applied.
+      CollectionAssert.AreEqual(new[] { "500/Ground", "300/Ground", "Ground/Ground", "500/Ground", "300/Ground", "Ground/Ground", "Float/Float" },
+                                applied.SkipWhile(s => s == "Float/Float"));
       Assert.IsTrue(fake.Armed);
       Assert.AreEqual("Not Running", Get<ToolStripStatusLabel>(form, "tsCurrentStep").Text);
       Assert.AreEqual(0, Get<TSProgressText>(form, "tsTotalRunTime").Value);
