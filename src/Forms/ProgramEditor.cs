@@ -348,8 +348,8 @@ namespace QuadSequencer.Forms {
                 // Nonzero voltages are clamped to ±3000 with a minimum magnitude of 100. For
                 // example, 4000 becomes 3000, 50 becomes 100, -20 becomes -100, and 0 selects
                 // Ground instead of a voltage.
-                if (v > 3000) v = 3000; else if (v < -3000) v = -3000;
-                if (v >= 0 && v < 100) v = 100; else if (v < 0 && v > -100) v = -100;
+                if (v > I430.MaxVoltage) v = I430.MaxVoltage; else if (v < -I430.MaxVoltage) v = -I430.MaxVoltage;
+                if (v >= 0 && v < I430.MinVoltage) v = I430.MinVoltage; else if (v < 0 && v > -I430.MinVoltage) v = -I430.MinVoltage;
                 // While the cell is still in edit mode, the typed voltage is added to every output
                 // column's item list before it is assigned. A combo cell whose value is not in its
                 // Items raises DataError, so this order matters. Once the edit has ended,

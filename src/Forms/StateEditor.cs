@@ -413,17 +413,17 @@ namespace QuadSequencer.Forms
                 if (v == 0)
                     c.Text = QHVS.ModeName(QHVS.Mode.Ground);
                 else
-                if (v > 3000)
-                    c.Text = 3000.ToString();
+                if (v > HW.I430.MaxVoltage)
+                    c.Text = HW.I430.MaxVoltage.ToString();
                 else
-                if (v < -3000)
-                    c.Text = (-3000).ToString();
+                if (v < -HW.I430.MaxVoltage)
+                    c.Text = (-HW.I430.MaxVoltage).ToString();
                 else
-                if (v < 0 && v > -100)
-                    c.Text = (-100).ToString();
+                if (v < 0 && v > -HW.I430.MinVoltage)
+                    c.Text = (-HW.I430.MinVoltage).ToString();
                 else
-                if (v > 0 && v < 100)
-                    c.Text = (100).ToString();
+                if (v > 0 && v < HW.I430.MinVoltage)
+                    c.Text = HW.I430.MinVoltage.ToString();
             }
             else
             if (s != QHVS.ModeName(QHVS.Mode.Ground) &&
