@@ -28,8 +28,7 @@ namespace QuadSequencer {
 				RateSet = true;
 			}
 			
-			long result = (long) (c * RateFac);
-			return result;
+			return (long) (c * RateFac);
 		}
 	}
 }

@@ -192,7 +192,7 @@ namespace QuadSequencer.Forms {
 							// so an exact match at a zero setpoint gives 0. Good needs both under
 							// 100 V and under 10%. Set 1000, read 1050: diff 50, 5%, black. Set
 							// 500, read 560: diff 60, 12%, red.
-							double ratio = (diff == 0 ? 0 : (100.0 * ((double)diff) / ER430.State.Voltage[arm]));
+							double ratio = (diff == 0 ? 0 : (100.0 * diff / ER430.State.Voltage[arm]));
 							good = Math.Abs(diff) < 100 && Math.Abs(ratio) < 10;
 						}
 						colorList.Add(good ? Color.Black : Color.Red);
@@ -444,8 +444,8 @@ namespace QuadSequencer.Forms {
 		/// the right and below respectively.
 		/// </summary>
 		private static void DrawArrow(Graphics g, Point pos, ArrowDir dir) {
-			int x = (int) pos.X;
-			int y = (int) pos.Y;
+			int x = pos.X;
+			int y = pos.Y;
 
 			switch (dir) {
 				case ArrowDir.Left:

@@ -394,7 +394,6 @@ namespace QuadSequencer.Forms {
             // Jump targets that no longer match any step name are cleared, and the row's count
             // cell is emptied and locked.
             var stepNames = new List<string>();
-            DataGridViewRow dgRow;
             string s;
 
             // Compile a list of step names
@@ -407,9 +406,8 @@ namespace QuadSequencer.Forms {
             foreach(DataGridViewRow row in dgvGrid.Rows) {
                 s = row.Cells[colRepeatTarget.Index].Value as string;
                 if (!String.IsNullOrEmpty(s) && !stepNames.Contains(s)) {
-                    dgRow = row;
                     row.Cells[colRepeatTarget.Index].Value = null;
-                    EnableDisableRepeatCountColumn(dgRow.Index);
+                    EnableDisableRepeatCountColumn(row.Index);
                 }
             }
         }
