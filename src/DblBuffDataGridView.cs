@@ -16,10 +16,10 @@ namespace QuadSequencer
     public DblBuffDataGridView()
     {
       DoubleBuffered = true;
-      CursorChanged += new EventHandler(DataGridViewEx_CursorChanged);
+      CursorChanged += new EventHandler(DblBuffDataGridView_CursorChanged);
     }
 
-    private void DataGridViewEx_CursorChanged(object sender, EventArgs e)
+    private void DblBuffDataGridView_CursorChanged(object sender, EventArgs e)
     {
       // A horizontal-resize cursor means the pointer is on a column border, so a left-drag there
       // is a resize.

@@ -1201,7 +1201,7 @@ namespace QuadSequencer.Forms
             if (child != null && !child.Enabled)
             {
                 // toolTip1.Tag holds the control whose tip is showing. The tip is shown once
-                // rather than on every move, and CloseToolip knows what to hide.
+                // rather than on every move, and CloseToolTip knows what to hide.
                 if (child.Visible && (toolTip1.Tag == null))
                 {
                     string text = toolTip1.GetToolTip(child);
@@ -1211,11 +1211,11 @@ namespace QuadSequencer.Forms
             }
             else
             {
-                CloseToolip();
+                CloseToolTip();
             }
         }
 
-        private void CloseToolip()
+        private void CloseToolTip()
         {
             Control control = toolTip1.Tag as Control;
             if (control != null)
@@ -1227,7 +1227,7 @@ namespace QuadSequencer.Forms
 
         private void Form1_MouseLeave(object sender, EventArgs e)
         {
-            CloseToolip();
+            CloseToolTip();
         }
 
     }
