@@ -82,7 +82,7 @@ namespace QuadSequencer.Tests
         if (!f.Visible || !f.Modal) continue;
         if (f.GetType().Name == "DeviceSelect")
         {
-          Get<Button>(f, "bnAnalysis").PerformClick();
+          Get<Button>(f, "bnPreparation").PerformClick();
         }
         else if (f.GetType().Name == "MessageBoxForm")
         {

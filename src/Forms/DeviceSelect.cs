@@ -46,7 +46,7 @@ namespace QuadSequencer.Forms
             this.cbPort = new System.Windows.Forms.ComboBox();
             this.pnlMultiSelect = new System.Windows.Forms.Panel();
             this.bnOK = new System.Windows.Forms.Button();
-            this.bnAnalysis = new System.Windows.Forms.Button();
+            this.bnPreparation = new System.Windows.Forms.Button();
             this.bnExit = new System.Windows.Forms.Button();
             this.tmrCheck = new System.Windows.Forms.Timer(this.components);
             this.lbInstructions = new System.Windows.Forms.Label();
@@ -99,18 +99,18 @@ namespace QuadSequencer.Forms
             this.bnOK.UseVisualStyleBackColor = true;
             this.bnOK.Click += new System.EventHandler(this.bnOK_Click);
             // 
-            // bnAnalysis
+            // bnPreparation
             // 
-            this.bnAnalysis.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
-            this.bnAnalysis.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.bnAnalysis.Location = new System.Drawing.Point(86, 69);
-            this.bnAnalysis.Margin = new System.Windows.Forms.Padding(2);
-            this.bnAnalysis.Name = "bnAnalysis";
-            this.bnAnalysis.Size = new System.Drawing.Size(75, 23);
-            this.bnAnalysis.TabIndex = 3;
-            this.bnAnalysis.Text = "&Preparation";
-            this.bnAnalysis.UseVisualStyleBackColor = true;
-            this.bnAnalysis.Click += new System.EventHandler(this.bnAnalysis_Click);
+            this.bnPreparation.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+            this.bnPreparation.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.bnPreparation.Location = new System.Drawing.Point(86, 69);
+            this.bnPreparation.Margin = new System.Windows.Forms.Padding(2);
+            this.bnPreparation.Name = "bnPreparation";
+            this.bnPreparation.Size = new System.Drawing.Size(75, 23);
+            this.bnPreparation.TabIndex = 3;
+            this.bnPreparation.Text = "&Preparation";
+            this.bnPreparation.UseVisualStyleBackColor = true;
+            this.bnPreparation.Click += new System.EventHandler(this.bnPreparation_Click);
             // 
             // bnExit
             // 
@@ -127,7 +127,7 @@ namespace QuadSequencer.Forms
             // tmrCheck
             // 
             this.tmrCheck.Interval = 500;
-            this.tmrCheck.Tick += new System.EventHandler(this.tmrOneSec_Tick);
+            this.tmrCheck.Tick += new System.EventHandler(this.tmrCheck_Tick);
             // 
             // lbInstructions
             // 
@@ -145,11 +145,11 @@ namespace QuadSequencer.Forms
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.CancelButton = this.bnAnalysis;
+            this.CancelButton = this.bnPreparation;
             this.ClientSize = new System.Drawing.Size(247, 103);
             this.Controls.Add(this.lbInstructions);
             this.Controls.Add(this.bnExit);
-            this.Controls.Add(this.bnAnalysis);
+            this.Controls.Add(this.bnPreparation);
             this.Controls.Add(this.bnOK);
             this.Controls.Add(this.pnlMultiSelect);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
@@ -174,7 +174,7 @@ namespace QuadSequencer.Forms
         ComboBox cbPort;
         Panel pnlMultiSelect;
         Button bnOK;
-        Button bnAnalysis;
+        Button bnPreparation;
         Button bnExit;
         System.Windows.Forms.Timer tmrCheck;
         Label lbInstructions;
@@ -271,7 +271,7 @@ namespace QuadSequencer.Forms
             this.Close();
         }
 
-        private void bnAnalysis_Click(object sender, EventArgs e) {
+        private void bnPreparation_Click(object sender, EventArgs e) {
             SelectedPort = null;
             Done(DialogResult.OK);
         }
@@ -289,7 +289,7 @@ namespace QuadSequencer.Forms
         /// Ticks every 500 ms. A change is either a different count or any name missing from the
         /// last list, so a swapped port with an unchanged count is also detected.
         /// </summary>
-        private void tmrOneSec_Tick(object sender, EventArgs e) {
+        private void tmrCheck_Tick(object sender, EventArgs e) {
             // find out if new or removed port
 
             if (LastPortList != null) {
