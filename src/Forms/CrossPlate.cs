@@ -51,7 +51,7 @@ namespace QuadSequencer.Forms {
 		/// </summary>
 		public int LinearTopY;
 
-		HW.I430 ER430;
+		HW.I430 Device;
 		bool _Linear;
 		/// <summary>
 		/// Clearing Position makes the next paint rebuild the layout in the chosen style.
@@ -68,8 +68,8 @@ namespace QuadSequencer.Forms {
 		/// <summary>
 		/// Until the first status arrives, Paint only clears the background.
 		/// </summary>
-		public void NewStatus(HW.I430 er430) {
-			this.ER430 = er430;
+		public void NewStatus(HW.I430 device) {
+			this.Device = device;
 			this.Invalidate();
 		}
 
@@ -125,7 +125,7 @@ namespace QuadSequencer.Forms {
 				Graphics g = e.Graphics;
 				g.FillRectangle(BackgroundBrush, 0, 0, Width, Height);
 
-				if (ER430 == null) {
+				if (Device == null) {
 					return;
 				}
 			
@@ -164,10 +164,10 @@ namespace QuadSequencer.Forms {
 				ColouredSquare(g, Color.Yellow, Position[(int)Pos.Arm.Top].ArmEnd, "3", font, NumberTextBrush);
 				ColouredSquare(g, Color.Black, Position[(int)Pos.Arm.Right].ArmEnd, "4", font, WhiteNumberTextBrush);
 
-				g.DrawImage(QHVS.ImageFor(ER430.State.Output[(int)Pos.Arm.Bottom], true), Position[(int)Pos.Arm.Bottom].Image);
-				g.DrawImage(QHVS.ImageFor(ER430.State.Output[(int)Pos.Arm.Left], true), Position[(int)Pos.Arm.Left].Image);
-				g.DrawImage(QHVS.ImageFor(ER430.State.Output[(int)Pos.Arm.Top], true), Position[(int)Pos.Arm.Top].Image);
-				g.DrawImage(QHVS.ImageFor(ER430.State.Output[(int)Pos.Arm.Right], true), Position[(int)Pos.Arm.Right].Image);
+				g.DrawImage(QHVS.ImageFor(Device.State.Output[(int)Pos.Arm.Bottom], true), Position[(int)Pos.Arm.Bottom].Image);
+				g.DrawImage(QHVS.ImageFor(Device.State.Output[(int)Pos.Arm.Left], true), Position[(int)Pos.Arm.Left].Image);
+				g.DrawImage(QHVS.ImageFor(Device.State.Output[(int)Pos.Arm.Top], true), Position[(int)Pos.Arm.Top].Image);
+				g.DrawImage(QHVS.ImageFor(Device.State.Output[(int)Pos.Arm.Right], true), Position[(int)Pos.Arm.Right].Image);
 
 				// Voltage and current readings
 				for (int arm = 0; arm < 4; arm++) {
@@ -176,32 +176,32 @@ namespace QuadSequencer.Forms {
 					List<Color> colorList = new List<Color>();
 
 					// Add voltage if applicable
-					if (ER430.State.Output[arm] == QHVS.Mode.ApplyV || ER430.State.Output[arm] == QHVS.Mode.MeasureV) {
-						textList.Add(ER430.Readings[arm] == null ? "--- V" : ER430.Readings[arm].Voltage.ToString() + " V");
+					if (Device.State.Output[arm] == QHVS.Mode.ApplyV || Device.State.Output[arm] == QHVS.Mode.MeasureV) {
+						textList.Add(Device.Readings[arm] == null ? "--- V" : Device.Readings[arm].Voltage.ToString() + " V");
 
 						// Colour depending on error
 						bool good = false;
 						// Only ApplyV is checked against its setpoint; MeasureV readings are
 						// always black.
-						if (ER430.State.Output[arm] != QHVS.Mode.ApplyV) {
+						if (Device.State.Output[arm] != QHVS.Mode.ApplyV) {
 							good = true;
-						} else if (ER430 != null && ER430.Readings[arm] != null) {
+						} else if (Device != null && Device.Readings[arm] != null) {
 							// unexpected if answer turns out to be infinity
-							int diff = ER430.Readings[arm].Voltage - ER430.State.Voltage[arm];
+							int diff = Device.Readings[arm].Voltage - Device.State.Voltage[arm];
 							// Percent deviation from the setpoint. A zero diff skips the division,
 							// so an exact match at a zero setpoint gives 0. Good needs both under
 							// 100 V and under 10%. Set 1000, read 1050: diff 50, 5%, black. Set
 							// 500, read 560: diff 60, 12%, red.
-							double ratio = (diff == 0 ? 0 : (100.0 * diff / ER430.State.Voltage[arm]));
+							double ratio = (diff == 0 ? 0 : (100.0 * diff / Device.State.Voltage[arm]));
 							good = Math.Abs(diff) < 100 && Math.Abs(ratio) < 10;
 						}
 						colorList.Add(good ? Color.Black : Color.Red);
 					}
 					
 					// Add current if applicable
-					if (ER430.State.Output[arm] == QHVS.Mode.ApplyV || ER430.State.Output[arm] == QHVS.Mode.Ground) {
-						double current = ER430.Readings[arm].Current;
-						int rangeIndex = ER430.HWSettings.CurrentRangeIndex[arm];
+					if (Device.State.Output[arm] == QHVS.Mode.ApplyV || Device.State.Output[arm] == QHVS.Mode.Ground) {
+						double current = Device.Readings[arm].Current;
+						int rangeIndex = Device.HWSettings.CurrentRangeIndex[arm];
 						double currentLimit = HardwareSettings.RangeLimit[rangeIndex];
 						string currentFormat = HardwareSettings.RangeFormat[rangeIndex];
 						// Readings beyond the selected range's limit show as over-range instead of
@@ -209,7 +209,7 @@ namespace QuadSequencer.Forms {
 						if (Math.Abs(current) > currentLimit) {
 							textList.Add("Over µA");
 						} else {
-							textList.Add(ER430.Readings[arm] == null ? "--- µA" : current.ToString(currentFormat) + " µA");
+							textList.Add(Device.Readings[arm] == null ? "--- µA" : current.ToString(currentFormat) + " µA");
 						}
 						// Red from just under the limit. On the 250 µA range anything above 245 µA
 						// is red.
@@ -229,12 +229,12 @@ namespace QuadSequencer.Forms {
 				// Arrows
 				for (int arm = 0; arm < 4; arm++) {
 					
-					int rangeIndex = ER430.HWSettings.CurrentRangeIndex[arm];
+					int rangeIndex = Device.HWSettings.CurrentRangeIndex[arm];
 					double currentLimit = HardwareSettings.RangeLimit[rangeIndex];
 					double minCurrentForArrow = currentLimit * kMinCurrentPercentForArrow / 100.0;
 					
-					if (ER430.State.Output[arm] == QHVS.Mode.ApplyV || ER430.State.Output[arm] == QHVS.Mode.Ground) {
-						if (Math.Abs(ER430.Readings[arm].Current) >= minCurrentForArrow) {
+					if (Device.State.Output[arm] == QHVS.Mode.ApplyV || Device.State.Output[arm] == QHVS.Mode.Ground) {
+						if (Math.Abs(Device.Readings[arm].Current) >= minCurrentForArrow) {
 							ArrowDir posArrow, negArrow;
 							// Positive current gives an arrow pointing toward the crossing or top
 							// bar; negative current gives one pointing toward the arm end. This
@@ -260,7 +260,7 @@ namespace QuadSequencer.Forms {
 									// should never happen
 									continue;
 							}
-							DrawArrow(g, Position[arm].Arrow, (ER430.Readings[arm] != null && ER430.Readings[arm].Current < 0) ? negArrow : posArrow);
+							DrawArrow(g, Position[arm].Arrow, (Device.Readings[arm] != null && Device.Readings[arm].Current < 0) ? negArrow : posArrow);
 						}
 					}
 				}
@@ -400,10 +400,10 @@ namespace QuadSequencer.Forms {
 			// interlock status
 			String interlockMsg = "?";
 			Image interlockImage;
-			if (!ER430.Interlock) {
+			if (!Device.Interlock) {
 				interlockMsg = "Interlock Open"; 
 				interlockImage = Properties.Resources.InterlockOpen;
-			} else if (!ER430.Armed) {
+			} else if (!Device.Armed) {
 				interlockMsg = "Interlock Closed"; 
 				interlockImage = Properties.Resources.Tick;
 			} else {
@@ -418,7 +418,7 @@ namespace QuadSequencer.Forms {
 			g.DrawString("Outputs", font, textBrush, left, labelTop);
 			for (int i = 0; i < 4; i++) {
 				int x = left + (int)labelSize2.Width + 8 + i * block2Width;
-				g.DrawImage(QHVS.ImageFor(ER430.HWSettings.DigitalTTL, ER430.State.Digital[i]), x, labelTop);
+				g.DrawImage(QHVS.ImageFor(Device.HWSettings.DigitalTTL, Device.State.Digital[i]), x, labelTop);
 				
 				// Click target for digital line i. Both offsets use block2Width, so it is the
 				// centre of a square of that side.

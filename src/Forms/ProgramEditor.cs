@@ -837,20 +837,20 @@ namespace QuadSequencer.Forms {
         }
 
         public void ShowCellToolTip(bool show) {
-            DataGridViewCell view = dgvGrid.CurrentCell;
-            if (!show || view == null) {
+            DataGridViewCell cell = dgvGrid.CurrentCell;
+            if (!show || cell == null) {
                 toolTip1.Hide(dgvGrid);
                 return;
             }
 
-            string s = view.Tag as string;
+            string s = cell.Tag as string;
             // Cells without an error description show no tooltip.
             if (String.IsNullOrEmpty(s)) return;
 
-            Rectangle rect = dgvGrid.GetCellDisplayRectangle(view.ColumnIndex, view.RowIndex, false);
+            Rectangle rect = dgvGrid.GetCellDisplayRectangle(cell.ColumnIndex, cell.RowIndex, false);
 
             // The tooltip is placed just to the right of the current cell.
-            toolTip1.Show(s, dgvGrid, rect.X + view.Size.Width + 1, rect.Y - 1);
+            toolTip1.Show(s, dgvGrid, rect.X + cell.Size.Width + 1, rect.Y - 1);
         }
 
         private void dgvGrid_CellLeave(object sender, DataGridViewCellEventArgs e) {
